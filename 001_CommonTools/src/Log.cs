@@ -212,6 +212,8 @@ namespace CommonTools
             {
                 // Writes under the source name. A source that cannot be written or registered, for
                 // example without admin rights, makes this return false instead of throwing.
+                if (!CheckOrCreateEventSource(AppName, LogName))
+                    return false;
                 EventLog.WriteEntry(AppName, Entry,EventType, eventId);
                 return true;
             }

@@ -34,7 +34,7 @@ namespace CommonTools
             // Reads a needle-sized window at every offset, so cost grows with stream length times
             // needle length. The stream must be seekable, and its position is left after the last
             // read.
-            for (long i = 0; i < s.Length; i++)
+            for (long i = 0; i <= s.Length - buffer.Length; i++)
             {
                 s.Seek(i, SeekOrigin.Begin);
                 s.Read(needle, 0, needle.Length);

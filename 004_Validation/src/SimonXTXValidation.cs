@@ -78,6 +78,8 @@ namespace Validation
                 case "SimonXTX.ExitDelay":
                 case "SimonXTX.EntryDelay":
                 case "SimonXTX.DialerDelay":
+                case "SimonXTX.EuropeanCompliance":
+                case "SimonXTX.SirenTimeout":
                     // Delay changes never fail validation; VerifyRanges may rewrite the values,
                     // then control drops to the generic checks below.
                     VerifyRanges(obj, panel, true);
