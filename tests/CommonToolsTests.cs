@@ -110,12 +110,13 @@ namespace Tests
                 Assert.Contains("ExeptionLev-2: inner", entries[1].Message);
 
                 // A log that cannot be written to makes the write return false rather than throw.
-                Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + Path.GetTempFileName());
+                Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + typeof(Log).Assembly.Location);
                 Assert.False(log.WriteToEventLog("lost", "", EventLogEntryType.Error, "", 1));
             }
             finally
             {
                 Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", null);
+                Directory.Delete(folder, true);
             }
         }
 

@@ -44,6 +44,7 @@ namespace Tests
                 send.Invoke(null, new object[] { list.Handle, Enum.ToObject(msg, 0x0115), IntPtr.Zero, IntPtr.Zero });
             }
             Trace.Listeners.Remove(listener);
+            Directory.Delete(folder, true);
             Assert.Contains("list scrolled, top index 0", traced.ToString());
         }
     }
