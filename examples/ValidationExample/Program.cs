@@ -19,8 +19,11 @@ namespace ValidationExample
 
         static ObjectInstance Add(string id, string name, object value, ObjectInstance parent = null)
         {
-            ObjectInstance obj = parent == null && value == null && name.EndsWith("()")
-                ? new ObjectInstanceArray(id, name) : new ObjectInstance(id, name, value, parent);
+            return Add(new ObjectInstance(id, name, value, parent));
+        }
+
+        static ObjectInstance Add(ObjectInstance obj)
+        {
             objects.Add(panel.Add(obj));
             return obj;
         }
@@ -48,7 +51,7 @@ namespace ValidationExample
             Add("53.15", "SimonXTX.DownloaderCode", "12345");
             foreach (string name in new[] { "ArmingLEDsShutdown", "LatchkeyTime", "LightControls", "LightControlUnits()", "SupervisoryProtest" })
                 Add("53." + name, "SimonXTX." + name, (byte)0);
-            ObjectInstance sensors = Add("53.20", "SimonXTX.Sensors()", null);
+            ObjectInstance sensors = Add(new ObjectInstanceArray("53.20", "SimonXTX.Sensors()"));
             for (int i = 0; i < 80; i++)
             {
                 ObjectInstance sensor = Add("53.20." + i, "SimonXTX.Sensors(" + i + ")", i, sensors);
