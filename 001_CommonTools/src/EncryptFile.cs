@@ -21,8 +21,6 @@ namespace CommonTools
             MemoryStream data = new MemoryStream();
             input.CopyTo(data);
             byte[] bytes = data.ToArray();
-            if (bytes.Length <= SaltSize)
-                throw new CryptographicException("The encrypted data is too short.");
 
             byte[] salt = new byte[SaltSize];
             Buffer.BlockCopy(bytes, 0, salt, 0, SaltSize);
