@@ -132,6 +132,7 @@ namespace Tests
             Assert.True(NumeralHelper.IsIPAddress("127.0.0.1:8080"));
             Assert.False(NumeralHelper.IsIPAddress("127.0.0.1:0"));
             Assert.False(NumeralHelper.IsIPAddress("127.0.0.1:port"));
+            Assert.False(NumeralHelper.IsIPAddress("127.0.0.1:80808080808"));
             Assert.False(NumeralHelper.IsIPAddress("127.0.1"));
             Assert.False(NumeralHelper.IsIPAddress("300.0.0.1"));
         }
@@ -141,10 +142,11 @@ namespace Tests
         {
             Assert.Equal(PasswordPolicy.PasswordScore.Blank, PasswordPolicy.CheckStrength(""));
             Assert.Equal(PasswordPolicy.PasswordScore.VeryWeak, PasswordPolicy.CheckStrength("aB1!"));
-            Assert.Equal(PasswordPolicy.PasswordScore.Blank, PasswordPolicy.CheckStrength("abcdef"));
+            Assert.Equal(PasswordPolicy.PasswordScore.VeryWeak, PasswordPolicy.CheckStrength("abcdef"));
             Assert.Equal(PasswordPolicy.PasswordScore.VeryWeak, PasswordPolicy.CheckStrength("abcDef"));
             Assert.Equal(PasswordPolicy.PasswordScore.Weak, PasswordPolicy.CheckStrength("abcDef1"));
-            Assert.Equal(PasswordPolicy.PasswordScore.Medium, PasswordPolicy.CheckStrength("abcDef1!"));
+            Assert.Equal(PasswordPolicy.PasswordScore.Strong, PasswordPolicy.CheckStrength("abcDef1!"));
+            Assert.Equal(PasswordPolicy.PasswordScore.VeryStrong, PasswordPolicy.CheckStrength("Correct1Horse!Battery"));
         }
 
         [Fact]
@@ -193,6 +195,7 @@ namespace Tests
         {
             Assert.Equal("b", "a[b]c".Substring("[", "]"));
             Assert.Equal("", "a[]c".Substring("[", "]"));
+            Assert.Equal("", "ab]c".Substring("[", "]"));
             Assert.Equal("[b]", "a[b]c".Substring("[", "]", true));
             Assert.Equal("b", "a[b]c".Substring("[", "]", false));
             Assert.Equal("", "a]b[c".Substring("[", "]", true));
@@ -213,6 +216,9 @@ namespace Tests
 
             Assert.Equal("2", StringHelper.ReturnModPropertyIndex("A.5480(2)_7.V"));
             Assert.Equal("A.5480()_7.V", StringHelper.ReturnModPropertyIndex("A.5480()_7.V"));
+            Assert.Equal("Zone(12).Name", StringHelper.ReturnModPropertyIndex("Zone(12).Name"));
+            Assert.Equal("A.V", StringHelper.ReturnModPropertyIndex("A.V"));
+            Assert.Equal("", StringHelper.ReturnModPropertySuffix("A.5480(2)"));
             Assert.Equal("7.V", StringHelper.ReturnModPropertySuffix("A.5480(2)_7.V"));
             Assert.Equal("A.V", StringHelper.ReturnModPropertySuffix("A.V"));
             Assert.Equal("bc", StringHelper.ReturnFirstIndexID("a(bc)"));

@@ -50,7 +50,8 @@ namespace CommonTools
                 input = input.Substring(0, input.LastIndexOf(":"));
 
                 if (!IsInteger(portStr)) return false;
-                if (Convert.ToInt32(portStr) < 1) return false;
+                int port;
+                if (!int.TryParse(portStr, out port) || port < 1 || port > 65535) return false;
 
             }
 

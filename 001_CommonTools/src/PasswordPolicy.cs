@@ -38,8 +38,12 @@ namespace CommonTools
             // counted.
             if (password.Length < 5)
                 return PasswordScore.VeryWeak;
-            // Each character class below adds one point, so the score ranges from 0 to 3. A
-            // password of 5 or more characters with none of the classes scores Blank.
+            // A length of 8 and of 12 characters and each character class below add one point, so
+            // the score ranges from 0 to 5. A password that scores no point is still VeryWeak.
+            if (password.Length >= 8)
+                score++;
+            if (password.Length >= 12)
+                score++;
             if (Regex.Match(password, @"\d+", RegexOptions.ECMAScript).Success)
                 score++;
             if (Regex.Match(password, @"[a-z]", RegexOptions.ECMAScript).Success &&
@@ -49,7 +53,7 @@ namespace CommonTools
             if (Regex.Match(password, @"[!@#$%^&*?_\~\-£()]", RegexOptions.ECMAScript).Success)
                 score++;
 
-            return (PasswordScore)score;
+            return (PasswordScore)System.Math.Max(score, (int)PasswordScore.VeryWeak);
         }
 
     }

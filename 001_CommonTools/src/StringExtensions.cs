@@ -50,7 +50,7 @@ namespace CommonTools
             int fIndex = str.IndexOf(start)+start.Length;
 
             // For example, "a[b]c" with "[" and "]" gives "b".
-            if (fIndex >= 0 && str.IndexOf(end) > fIndex)
+            if (str.IndexOf(start) >= 0 && str.IndexOf(end) > fIndex)
             {
                 return str.Substring(fIndex, str.IndexOf(end)-fIndex);
             }

@@ -64,6 +64,7 @@ namespace CommonTools
             string startStr = ".5480(";
 
             int modulestart = expression.IndexOf(startStr);
+            if (modulestart < 0) return expression;
 
             modulestart += startStr.Length;
             int modulelength = expression.IndexOf(")", modulestart) - modulestart;
@@ -96,8 +97,8 @@ namespace CommonTools
             if (modulelength < 0) return expression;
 
             // Skips the ")" and the one separator character after it. For example, "A.5480(2)_7.V"
-            // gives "7.V".
-            string suffix = expression.Substring(modulelength += 2);
+            // gives "7.V", and "A.5480(2)" gives "".
+            string suffix = expression.Substring(Math.Min(modulelength += 2, expression.Length));
 
             return suffix;
         }
