@@ -60,6 +60,9 @@ namespace Tests
             Assert.False(Edit(panel, "SimonXTX.SpecificCodes.PanicCode", "1111"));
             Assert.True(Edit(panel, "SimonXTX.SpecificCodes.PanicCode", "2222"));
             Assert.False(Edit(panel, "SimonXTX.SpecificCodes.ManagerCode", "2222"));
+            Assert.True(Edit(panel, "SimonXTX.SpecificCodes.ManagerCode", "7777"));
+            Assert.False(Edit(panel, "SimonXTX.RegularCodes(2).UserCodeCode", "7777"));
+            Assert.False(Edit(panel, "SimonXTX.SpecificCodes.InstallerCode", "7777"));
             Assert.False(Edit(panel, "SimonXTX.RegularCodes(1).UserCodeCode", "333"));
             Assert.True(Edit(panel, "SimonXTX.RegularCodes(1).UserCodeCode", ""));
 
@@ -79,19 +82,23 @@ namespace Tests
             panel["SimonXTX.RegularCodes(2).UserCodeCode"].Value = "2468";
             panel["SimonXTX.SpecificCodes.ManagerCode"].Value = "1357";
 
-            Assert.False(AnswerCodeLengthChange(panel, 6, "No"));
+            Assert.False(AnswerCodeLengthChange(panel, 6, "No", true));
             Assert.Equal("9876", panel["SimonXTX.SpecificCodes.InstallerCode"].Value);
 
-            Assert.True(AnswerCodeLengthChange(panel, 6, "Yes"));
+            Assert.True(AnswerCodeLengthChange(panel, 6, "Yes", true));
             Assert.Equal("654321", panel["SimonXTX.SpecificCodes.InstallerCode"].Value);
             Assert.Equal("654321", panel["SimonXTX.SpecificCodes.DealerCode"].Value);
             Assert.Equal("123456", panel["SimonXTX.SpecificCodes.SystemMasterCode"].Value);
             Assert.Equal("", panel["SimonXTX.RegularCodes(2).UserCodeCode"].Value);
             Assert.Equal("1357", panel["SimonXTX.SpecificCodes.ManagerCode"].Value);
+
+            // Without UI nothing is asked, so the No below is never given.
+            Assert.True(AnswerCodeLengthChange(panel, 4, "No", false));
+            Assert.Equal("4321", panel["SimonXTX.SpecificCodes.InstallerCode"].Value);
         }
 
         // Answers the confirmation that the code length change asks, as a person would.
-        private static bool AnswerCodeLengthChange(PanelInstance panel, int length, string answer)
+        private static bool AnswerCodeLengthChange(PanelInstance panel, int length, string answer, bool showErrors)
         {
             Timer timer = new Timer { Interval = 200 };
             timer.Tick += (sender, e) =>
@@ -107,7 +114,8 @@ namespace Tests
             timer.Start();
             try
             {
-                return Edit(panel, "SimonXTX.SpecificCodes.AccessCodeLength", length);
+                panel["SimonXTX.SpecificCodes.AccessCodeLength"].Value = length;
+                return SimonXTXValidation.Validate(panel["SimonXTX.SpecificCodes.AccessCodeLength"], panel, showErrors);
             }
             finally
             {

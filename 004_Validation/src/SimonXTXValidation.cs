@@ -55,7 +55,7 @@ namespace Validation
             {
                 #region Codes
                 case "SimonXTX.SpecificCodes.AccessCodeLength":
-                    return ProcessCodeLengthChange(obj, panel);
+                    return ProcessCodeLengthChange(obj, panel, showErrors);
                 case "SimonXTX.RegularCodes(0).UserCodeCode":
                 case "SimonXTX.RegularCodes(1).UserCodeCode":
                 case "SimonXTX.RegularCodes(2).UserCodeCode":
@@ -391,7 +391,7 @@ namespace Validation
         {
             IObjectInstance comparedObject = null;
 
-            string[] propertyList = new string[12] {
+            string[] propertyList = new string[13] {
                     "SimonXTX.SpecificCodes.InstallerCode",
                     "SimonXTX.SpecificCodes.DealerCode",
                     "SimonXTX.RegularCodes(0).UserCodeCode",
@@ -403,15 +403,14 @@ namespace Validation
                     "SimonXTX.RegularCodes(6).UserCodeCode",
                     "SimonXTX.RegularCodes(7).UserCodeCode",
                     "SimonXTX.SpecificCodes.PanicCode",
-                    "SimonXTX.SpecificCodes.SystemMasterCode", };
+                    "SimonXTX.SpecificCodes.SystemMasterCode",
+                    "SimonXTX.SpecificCodes.ManagerCode", };
 
             for (int index = 0; index < propertyList.Length; index++)
             {
                 comparedObject = panel[propertyList[index]];
 
-                // Comparing by FullObjectID skips the code being edited. ManagerCode is absent
-                // from the list, so it is checked against the others but no code is checked
-                // against it.
+                // Comparing by FullObjectID skips the code being edited.
                 if (obj.FullObjectID != comparedObject.FullObjectID && CommonValidation.StringValuesEqual(obj, comparedObject))
                 {
                     if (showErrors)
@@ -440,7 +439,7 @@ namespace Validation
         {
             IObjectInstance comparedObject = null;
 
-            string[] propertyList = new string[12] {
+            string[] propertyList = new string[13] {
                     "SimonXTX.SpecificCodes.InstallerCode",
                     "SimonXTX.SpecificCodes.DealerCode",
                     "SimonXTX.RegularCodes(0).UserCodeCode",
@@ -452,7 +451,8 @@ namespace Validation
                     "SimonXTX.RegularCodes(6).UserCodeCode",
                     "SimonXTX.RegularCodes(7).UserCodeCode",
                     "SimonXTX.SpecificCodes.PanicCode",
-                    "SimonXTX.SpecificCodes.SystemMasterCode" };
+                    "SimonXTX.SpecificCodes.SystemMasterCode",
+                    "SimonXTX.SpecificCodes.ManagerCode" };
 
             for (int index = 0; index < propertyList.Length; index++)
             {
@@ -539,15 +539,15 @@ namespace Validation
             return true;
         }
 
-        private static bool ProcessCodeLengthChange(IObjectInstance obj, IPanelInstance panel)
+        private static bool ProcessCodeLengthChange(IObjectInstance obj, IPanelInstance panel, bool showErrors)
         {
             int length = 0;
 
 
-            // The code length change is only accepted after the user confirms that existing codes
-            // of the wrong length will be replaced; answering No rejects the new length and leaves
-            // every code untouched.
-            if (MessageBox.Show(ResourceStrings.LoadString("EXISTING_ACCESSCODE_DELETE"), ResourceStrings.LoadString("CODELEN_WARNING"), MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
+            // With errors shown, the code length change is only accepted after the user confirms
+            // that existing codes of the wrong length will be replaced; answering No rejects the
+            // new length and leaves every code untouched. Without UI it is accepted unasked.
+            if (!showErrors || MessageBox.Show(ResourceStrings.LoadString("EXISTING_ACCESSCODE_DELETE"), ResourceStrings.LoadString("CODELEN_WARNING"), MessageBoxButtons.YesNo, MessageBoxIcon.Warning) == DialogResult.Yes)
             {
                 length = Convert.ToInt32(obj.Value);
 

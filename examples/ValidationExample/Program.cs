@@ -75,13 +75,13 @@ namespace ValidationExample
             Edit("SimonXTX.EuropeanCompliance", true);
             Edit("SimonXTX.Sensors(2).SensorID", "00a10");
             Edit("SimonXTX.Sensors(1).SensorGroup", (byte)50);
-            Edit("SimonXTX.SpecificCodes.AccessCodeLength", 6);
+            Edit("SimonXTX.SpecificCodes.AccessCodeLength", 6, true);
         }
 
-        static void Edit(string name, object value)
+        static void Edit(string name, object value, bool showErrors = false)
         {
             panel[name].Value = value;
-            Call("Validate " + name + " = " + value, "Validate", panel[name], panel, false);
+            Call("Validate " + name + " = " + value, "Validate", panel[name], panel, showErrors);
         }
 
         static void Call(string title, string method, params object[] arguments)
