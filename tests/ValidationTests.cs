@@ -46,10 +46,10 @@ namespace Tests
             return panel;
         }
 
-        private static bool Edit(PanelInstance panel, string name, object value)
+        private static bool Edit(PanelInstance panel, string name, object value, bool showErrors = false)
         {
             panel[name].Value = value;
-            return SimonXTXValidation.Validate(panel[name], panel, false);
+            return SimonXTXValidation.Validate(panel[name], panel, showErrors);
         }
 
         [Fact]
@@ -114,8 +114,7 @@ namespace Tests
             timer.Start();
             try
             {
-                panel["SimonXTX.SpecificCodes.AccessCodeLength"].Value = length;
-                return SimonXTXValidation.Validate(panel["SimonXTX.SpecificCodes.AccessCodeLength"], panel, showErrors);
+                return Edit(panel, "SimonXTX.SpecificCodes.AccessCodeLength", length, showErrors);
             }
             finally
             {
