@@ -5,7 +5,7 @@ namespace WelvoTix
         // Singleton
         public bool Presence { get; set; }
 
-        private static SimonXTXPresence _simonXTi5PresenceInstance = null;
+        private static SimonXTXPresence _simonXTXPresenceInstance = null;
         private static readonly object Padlock = new object();
 
         private SimonXTXPresence()
@@ -21,7 +21,7 @@ namespace WelvoTix
                 {
                     // Built once under the lock; presence starts false and stays shared across the
                     // process until a caller sets it.
-                    return _simonXTi5PresenceInstance ?? (_simonXTi5PresenceInstance = new SimonXTXPresence());
+                    return _simonXTXPresenceInstance ?? (_simonXTXPresenceInstance = new SimonXTXPresence());
                 }
             }
         }
