@@ -206,8 +206,6 @@ namespace CommonTools
             if (string.IsNullOrEmpty(LogName))
                 LogName = "Application";
 
-
-            EventLog objEventLog = new EventLog("Application");
             try
             {
                 // Writes under the source name. A source that cannot be written or registered, for

@@ -44,12 +44,12 @@ namespace CommonTools
                 score++;
             if (password.Length >= 12)
                 score++;
+            // With ECMAScript matching, \d matches ASCII digits only.
             if (Regex.Match(password, @"\d+", RegexOptions.ECMAScript).Success)
                 score++;
             if (Regex.Match(password, @"[a-z]", RegexOptions.ECMAScript).Success &&
                 Regex.Match(password, @"[A-Z]", RegexOptions.ECMAScript).Success)
                 score++;
-            // With ECMAScript matching, \d matches ASCII digits only.
             if (Regex.Match(password, @"[!@#$%^&*?_\~\-£()]", RegexOptions.ECMAScript).Success)
                 score++;
 

@@ -92,15 +92,13 @@ namespace CommonTools
             if (modulestart < 0) return expression;
             modulestart += startStr.Length;
 
-            int modulelength = expression.IndexOf(")", modulestart);
+            int moduleend = expression.IndexOf(")", modulestart);
 
-            if (modulelength < 0) return expression;
+            if (moduleend < 0) return expression;
 
             // Skips the ")" and the one separator character after it. For example, "A.5480(2)_7.V"
             // gives "7.V", and "A.5480(2)" gives "".
-            string suffix = expression.Substring(Math.Min(modulelength += 2, expression.Length));
-
-            return suffix;
+            return expression.Substring(Math.Min(moduleend + 2, expression.Length));
         }
 
         /// <summary>

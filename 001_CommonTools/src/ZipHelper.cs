@@ -108,9 +108,8 @@ namespace CommonTools
             ms.Seek(0, SeekOrigin.Begin);
 
             // Convert our MemoryStream to a byte array and encode it to a string to be returned.
-            byte[] compressedText = ms.ToArray();
             // ToArray returns the whole content regardless of position.
-            return encoding.GetString(compressedText);
+            return encoding.GetString(ms.ToArray());
         }
 
         /// <summary>

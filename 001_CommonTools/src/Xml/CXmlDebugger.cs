@@ -49,15 +49,10 @@ namespace CommonTools.Xml
 
         public void TraceNode(XmlTextReader xmlRdr)
         {
-            String strNode = null;
-            String strName = null;
+            String strNode = xmlRdr.NodeType.ToString();
+            String strName = xmlRdr.Name;
             String strValue = null;
             Boolean fPrint = false;
-
-            strNode = xmlRdr.NodeType.ToString();
-            strName = xmlRdr.Name;
-            strValue = null;
-            fPrint = false;
 
             // Indents trace output by the node's depth in the document.
             Debug.IndentLevel = xmlRdr.Depth;
