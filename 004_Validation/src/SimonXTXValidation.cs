@@ -12,7 +12,7 @@ namespace Validation
     {
         static protected Version Revision = new Version();
 
-        #region Contructor
+        #region Constructor
 
         /// <summary>
         /// Hides the base constructor.
@@ -264,12 +264,10 @@ namespace Validation
         /// <summary>
         /// Validates the account access to a given panel
         /// </summary>
-        /// <param name="PanelAccount">The panel account object that will be modified</param>
+        /// <param name="panelAccount">The panel account object that will be modified</param>
         public static void ValidateAccount(IPanelAccount panelAccount)
         {
-            IObjectInstance obj = null;
-
-            obj = panelAccount.Panel.PanelDetails["SimonXTX.PanelVersion"];
+            IObjectInstance obj = panelAccount.Panel.PanelDetails["SimonXTX.PanelVersion"];
             // The panel version is always given this upload scope, whatever the account type.
             obj.Security.Uploadable = COMPONENT_SCOPE.OBVAVAN;
 
@@ -313,11 +311,9 @@ namespace Validation
                 list.Add("SimonXTX.LightControls");
                 list.Add("SimonXTX.LightControlUnits()");
                 list.Add("SimonXTX.SupervisoryProtest");
-                string name = "";
                 for (int i = 0; i < 80; i++)
                 {
-                    name = "SimonXTX.Sensors(" + i + ").X10Unit";
-                    list.Add(name);
+                    list.Add("SimonXTX.Sensors(" + i + ").X10Unit");
                 }
 
                 foreach (string item in list)
@@ -502,7 +498,7 @@ namespace Validation
 
         private static bool IsCodeLengthValid(IObjectInstance obj, IPanelInstance paneldetails)
         {
-            IObjectInstance AccessCodeLength = paneldetails["SimonXTX.SpecificCodes.AccessCodeLength"];
+            IObjectInstance accessCodeLength = paneldetails["SimonXTX.SpecificCodes.AccessCodeLength"];
             string code;
 
             // A null code is always valid and skips the length check.
@@ -512,20 +508,19 @@ namespace Validation
             }
             else
             {
-                code = null;
                 return true;
             }
 
             // When the access code length is not numeric no length rule is applied and the code
             // passes.
-            if (CommonValidation.IsNumeric(AccessCodeLength.Value))
+            if (CommonValidation.IsNumeric(accessCodeLength.Value))
             {
-                int variable = Convert.ToInt32(AccessCodeLength.Value);
+                int codeLength = Convert.ToInt32(accessCodeLength.Value);
 
                 // An empty code always passes, so a code can be cleared at any length; otherwise
                 // its text length must match the configured access code length exactly.
                 if (
-                    code.Length == variable || code.Length < 1
+                    code.Length == codeLength || code.Length < 1
                     )
                 {
                     return true;
@@ -585,23 +580,14 @@ namespace Validation
         /// <param name="newValueIfInvalid">The new code is the previous one was larger than the specified length</param>
         private static void ValidateLength(IObjectInstance obj, int length, Object newValueIfInvalid)
         {
-
-
-            String value = null;
-
             if (obj.Value != null)
             {
                 // A null code is left alone; any non-null code whose text length differs from the
                 // new length is replaced with newValueIfInvalid.
                 if (!obj.Value.ToString().Length.Equals(length))
                 {
-                    value = obj.Value.ToString();
+                    obj.Value = newValueIfInvalid;
                 }
-            }
-
-            if (value != null)
-            {
-                obj.Value = newValueIfInvalid;
             }
         }
 
