@@ -8,7 +8,7 @@ namespace E3JobServerUI {
 		/// </summary>
 		[STAThread]
 		static public void Main(string[] args) {
-			// grab out assembles from directory into resource assembly list
+			// grab our assemblies from the directory into resource assembly list
 			AssemblyList.ConfigureAssemblySource("E3JobServer.bin");
 
 			// Runs only after the assembly source is configured, so types resolved from it can
